@@ -1,0 +1,61 @@
+using UnityEngine;
+
+public class BitmapSaver : MonoBehaviour {
+
+	Texture2D ITest;
+	long l_name;
+	int count;
+
+	// Use this for initialization
+	void Start () 
+	{
+		l_name = 94753425;
+		count = 0;
+
+		ITest = new Texture2D(2,2);
+
+		try
+		{
+		ITest.LoadImage(Resources.Load<TextAsset>("Images/winter_sheep").bytes);
+		}catch(System.Exception)
+		{
+			Debug.Log("E!");
+		}
+
+		SaveAnImage();
+	}
+
+	void SaveNotify()
+	{
+		GiraffeUtilities.SaveJob<byte[]> j = new GiraffeUtilities.SaveJob<byte[]>();
+		j.fileName = l_name.ToString()+"_T";
+		j.path = Application.persistentDataPath+"/Images/Imported";
+		ITest.Resize(64, 64);
+		j.data = ITest.EncodeToPNG();
+		j.StartWithCallback(SaveEnd);
+	}
+	
+	void SaveAnImage()
+	{
+		if(count < 8)
+		{
+			l_name++;
+			GiraffeUtilities.SaveJob<byte[]> j = new GiraffeUtilities.SaveJob<byte[]>();
+			j.fileName = l_name.ToString();
+			j.path = Application.persistentDataPath+"/Images/Imported";
+			j.data = ITest.EncodeToPNG();
+			j.StartWithCallback(SaveNotify);
+		}
+		else
+		{
+			Debug.Log("OK DONE");
+			return;
+		}
+		count++;
+	}
+
+	void SaveEnd()
+	{
+		SaveAnImage();
+	}
+}
