@@ -1,0 +1,9 @@
+namespace MiviRo
+{
+	public enum ClockPartStyle
+	{
+		Solid,
+		Shade,
+		Ghost
+	}
+}
