@@ -291,7 +291,6 @@ namespace UnityEngine
 		public Vector2 offsetMax = Vector2.zero;
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
