@@ -163,8 +163,8 @@ public class MenuStudioPainter : MonoBehaviour, ISpecialVisibility, ISimplePaint
 		paintable_item_buttonsLand[index].image.color = CNotSelected;
 
 		//Grab color container images.
-		paintable_colorsPort[index] = paintable_item_buttonsPort[index].GetComponentInChildren<ImageContainer>().Contents;
-		paintable_colorsLand[index] = paintable_item_buttonsLand[index].GetComponentInChildren<ImageContainer>().Contents;
+		paintable_colorsPort[index] = paintable_item_buttonsPort[index].GetComponentInChildren<ImageContainer>(true).Contents;
+		paintable_colorsLand[index] = paintable_item_buttonsLand[index].GetComponentInChildren<ImageContainer>(true).Contents;
 		paintable_colorsPort[index].color = paintable.GetColor();
 		paintable_colorsLand[index].color = paintable.GetColor();
 

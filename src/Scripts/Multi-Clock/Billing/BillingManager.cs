@@ -91,7 +91,7 @@ public class BillingManager : MonoBehaviour {
                 break;
         }
 
-        return ret;
+        return ret ?? string.Empty;
     }
 
     public static bool IsSkuOwned(string sku)

@@ -660,6 +660,7 @@ public class MenuClockGallery : MonoBehaviour, ISpecialVisibility
 	private void LoadCustomThemesForClock()
 	{
 			ClearThemes();
+			RTFreeBlocker.gameObject.SetActive(false);
 
 			//allow for user input here
 			string[] themes = ThemeManager.GetThemesForClock(ClockManager.Instance.ClockCurrent.GetName());
