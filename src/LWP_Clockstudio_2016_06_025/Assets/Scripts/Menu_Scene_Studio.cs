@@ -12,7 +12,6 @@ public class MenuSceneStudio : MonoBehaviour
 
 	void Start()
 	{
-		enabled = false;
 	}
 
 	void OnEnable()

@@ -82,6 +82,7 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
 
         // Load Stock menu.
         SwitchMenuMode(UIBehaviour.Stock);
+        ConfigureToggleGroups();
 
     }
 
@@ -339,6 +340,7 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
                 int temp = index;
                 IItemImages[index].sprite = SettingsManager_Scene.GetThumbSprite(img_name);
                 BSelectableItems[index].gameObject.name = img_name;
+                BSelectableItems[index].onClick.RemoveAllListeners();
                 BSelectableItems[index].onClick.AddListener(() => {
                     LoadImageByName(temp);
                 });
@@ -455,6 +457,7 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
         }
 
         SettingsManager_Scene.SetNewStockImage(stock_groups[active_index].name + "/" + current_selection.gameObject.name, SettingsManager_Scene.RotationStrategy.CW0, SettingsManager_Scene.PlacementStrategy.Clip, SettingsManager_Scene.RotationStrategy.CW0, SettingsManager_Scene.PlacementStrategy.Clip);
+        ConfigureToggleGroups();
     }
 
     private void ConfigureNavigationForIndex()
@@ -811,6 +814,7 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
         if (last_sku != null && last_sku.Length > 0 && !BillingManager.IsSkuOwned(last_sku) && !last_sku.Equals("C"))
         {
             SettingsManager_Scene.Instance.Load(revert_scene_data);
+            last_sku = null;
         }
     }
 
@@ -854,6 +858,7 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
 
 
             SettingsManager_Scene.SetNewImportedImage(current_selection.gameObject.name, SettingsManager_Scene.RotationStrategy.CW0, SettingsManager_Scene.PlacementStrategy.Clip, SettingsManager_Scene.RotationStrategy.CW0, SettingsManager_Scene.PlacementStrategy.Clip);
+            ConfigureToggleGroups();
         }
     }
 
