@@ -98,7 +98,11 @@ public class GiraffeUIManager : MonoBehaviour
 		menu.gameObject.SetActive(true);
 		ui.current_menu = menu;
 
-		ui.InsureOwnership();
+		//the gallery shown again (after its purchase's load lock) keeps its own preview
+		if (menu != ui.MClockGallery)
+		{
+			ui.InsureOwnership();
+		}
 
 		if (ui.AM.IsItTimeForAd() && !ui.AM.IsDoneShowingAd())
 		{
