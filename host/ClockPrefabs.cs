@@ -6,7 +6,8 @@ using MiviRo;
 public static class ClockPrefabs
 {
 	// One group a line: "name|part|part...". A part: "kind x y args" (x, y in pixels):
-	// G x y teeth spokes rpm [L] = Gear (L: turns with the layout rotation); B x y halfTurnMs = BalanceWheel; H x y compressionMs = Hairspring.
+	// G x y teeth spokes rpm [L] = Gear (L: turns with the layout rotation); B x y halfTurnMs [N] = BalanceWheel (N: with a
+	// LayoutRotationNullifier, it swings upright whatever the layout rotation); H x y compressionMs = Hairspring.
 	static readonly string[] Classic =
 	{
 		"Hour Wheel|G 0 0 72 6 0.0013889|G -70 40 12 0 0.0166667 L",
@@ -28,7 +29,7 @@ public static class ClockPrefabs
 	static readonly string[] Tourbillon =
 	{
 		"Cage|G 0 -160 32 3 1|G 0 -160 12 3 -2.6 L",
-		"Regulator|B 0 -160 150|H 0 -160 150",
+		"Regulator|B 0 -160 150 N|H 0 -160 150",
 		"Motion Works|G 0 0 72 6 0.0013889|G 0 0 60 5 0.0166667|G -120 80 20 2 0.5 L",
 	};
 
@@ -86,8 +87,13 @@ public static class ClockPrefabs
 				{
 					BalanceWheel x = go.AddComponent<BalanceWheel>();
 					x.HalfTurnTime = F(s[3]);
-					x.RotationMin = -135f;
-					x.RotationMax = 135f;
+					//less than 180 degrees apart: Quaternion.Lerp takes the shorter way round
+					x.RotationMin = -80f;
+					x.RotationMax = 80f;
+					if (s.Length > 4)
+					{
+						go.AddComponent<LayoutRotationNullifier>();
+					}
 					c = x;
 				}
 				else

@@ -28,14 +28,14 @@ public class StudioScene
 	{
 		ClockPrefabs.Register();
 
-		// World: time, the clock (scaled for the orientation, laid out, focused) and the background.
+		// World: time, the clock (laid out, scaled for the orientation under the layout so that the layout's world
+		// offsets don't follow the scale's animation, focused) and the background.
 		Obj("TimeManager").AddComponent<TimeManager>();
 		DefaultWallpaperOffsetEmulator scrolling = Obj("Main Camera").AddComponent<DefaultWallpaperOffsetEmulator>();
-		GameObject clock = Obj("Clock");
-		ClockScaleRegulator csr = clock.AddComponent<ClockScaleRegulator>();
+		Transform container = Obj("ClockContainer", Obj("Clock").transform).transform;
+		ClockScaleRegulator csr = Obj("ClockScaler", container).AddComponent<ClockScaleRegulator>();
 		csr.AnimationDuration = 0.2f;
-		Transform container = Obj("ClockContainer", clock.transform).transform;
-		Transform holder = Obj("ClockHolder", container).transform;
+		Transform holder = Obj("ClockHolder", csr.transform).transform;
 		SettingsManager_Scene sms = Obj("SettingsManager_Scene").AddComponent<SettingsManager_Scene>();
 		sms.Background = Obj("Background", sms.transform).AddComponent<SpriteRenderer>();
 		SettingsManager_Layout sml = Obj("SettingsManager_Layout").AddComponent<SettingsManager_Layout>();
