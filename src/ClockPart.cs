@@ -1,6 +1,4 @@
 using System.Collections;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using GiraffeUtilities;
 
@@ -137,31 +135,19 @@ namespace MiviRo
 		{
 			return new byte[][]
 			{
-				ToBytes(ColorSerializationAdapter.GetSerializable(color)),
-				ToBytes(style),
-				ToBytes(glow_level),
-				ToBytes(draw_shadows)
+				ByteConverter.ToBytes(ColorSerializationAdapter.GetSerializable(color)),
+				ByteConverter.ToBytes(style),
+				ByteConverter.ToBytes(glow_level),
+				ByteConverter.ToBytes(draw_shadows)
 			};
 		}
 
 		public void Load(byte[][] data)
 		{
-			color = ColorSerializationAdapter.GetColor((ColorSerializationAdapter)FromBytes(data[0]));
-			SetStyle((ClockPartStyle)FromBytes(data[1]));
-			SetGlow((int)FromBytes(data[2]));
-			SetShadowsActive((bool)FromBytes(data[3]));
-		}
-
-		private static byte[] ToBytes(object value)
-		{
-			MemoryStream stream = new MemoryStream();
-			new BinaryFormatter().Serialize(stream, value);
-			return stream.ToArray();
-		}
-
-		private static object FromBytes(byte[] data)
-		{
-			return new BinaryFormatter().Deserialize(new MemoryStream(data));
+			color = ColorSerializationAdapter.GetColor((ColorSerializationAdapter)ByteConverter.FromBytes(data[0]));
+			SetStyle((ClockPartStyle)ByteConverter.FromBytes(data[1]));
+			SetGlow((int)ByteConverter.FromBytes(data[2]));
+			SetShadowsActive((bool)ByteConverter.FromBytes(data[3]));
 		}
 	}
 }

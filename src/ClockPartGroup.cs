@@ -1,5 +1,3 @@
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using GiraffeUtilities;
 
@@ -103,32 +101,20 @@ namespace MiviRo
 		{
 			return new byte[][]
 			{
-				ToBytes(ColorSerializationAdapter.GetSerializable(color)),
-				ToBytes(style),
-				ToBytes(glow_level),
-				ToBytes(draw_shadows)
+				ByteConverter.ToBytes(ColorSerializationAdapter.GetSerializable(color)),
+				ByteConverter.ToBytes(style),
+				ByteConverter.ToBytes(glow_level),
+				ByteConverter.ToBytes(draw_shadows)
 			};
 		}
 
 		//Only keeps the values: the parts load and show their own.
 		public void Load(byte[][] data)
 		{
-			color = ColorSerializationAdapter.GetColor((ColorSerializationAdapter)FromBytes(data[0]));
-			style = (ClockPartStyle)FromBytes(data[1]);
-			glow_level = (int)FromBytes(data[2]);
-			draw_shadows = (bool)FromBytes(data[3]);
-		}
-
-		private static byte[] ToBytes(object value)
-		{
-			MemoryStream stream = new MemoryStream();
-			new BinaryFormatter().Serialize(stream, value);
-			return stream.ToArray();
-		}
-
-		private static object FromBytes(byte[] data)
-		{
-			return new BinaryFormatter().Deserialize(new MemoryStream(data));
+			color = ColorSerializationAdapter.GetColor((ColorSerializationAdapter)ByteConverter.FromBytes(data[0]));
+			style = (ClockPartStyle)ByteConverter.FromBytes(data[1]);
+			glow_level = (int)ByteConverter.FromBytes(data[2]);
+			draw_shadows = (bool)ByteConverter.FromBytes(data[3]);
 		}
 	}
 }

@@ -45,9 +45,13 @@ public abstract class HostTest : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(console);
-		if (Directory.Exists(Data))
+		try
 		{
 			Directory.Delete(Data, true);
+		}
+		catch (IOException)
+		{
+			//a folder never made, or a save still being written: left in the temp folder
 		}
 	}
 }

@@ -302,37 +302,25 @@ public class SettingsManager_Scene : MonoBehaviour, IByteable
 	{
 		return new byte[][]
 		{
-			ToBytes((int)image_kind),
-			ToBytes(image_name),
-			ToBytes((int)rotation_p),
-			ToBytes((int)placement_p),
-			ToBytes((int)rotation_l),
-			ToBytes((int)placement_l),
-			ToBytes(brightness)
+			ByteConverter.ToBytes((int)image_kind),
+			ByteConverter.ToBytes(image_name),
+			ByteConverter.ToBytes((int)rotation_p),
+			ByteConverter.ToBytes((int)placement_p),
+			ByteConverter.ToBytes((int)rotation_l),
+			ByteConverter.ToBytes((int)placement_l),
+			ByteConverter.ToBytes(brightness)
 		};
 	}
 
 	public void Load(byte[][] data)
 	{
-		image_kind = (ImageKind)(int)FromBytes(data[0]);
-		image_name = (string)FromBytes(data[1]);
-		rotation_p = (RotationStrategy)(int)FromBytes(data[2]);
-		placement_p = (PlacementStrategy)(int)FromBytes(data[3]);
-		rotation_l = (RotationStrategy)(int)FromBytes(data[4]);
-		placement_l = (PlacementStrategy)(int)FromBytes(data[5]);
-		brightness = (float)FromBytes(data[6]);
+		image_kind = (ImageKind)(int)ByteConverter.FromBytes(data[0]);
+		image_name = (string)ByteConverter.FromBytes(data[1]);
+		rotation_p = (RotationStrategy)(int)ByteConverter.FromBytes(data[2]);
+		placement_p = (PlacementStrategy)(int)ByteConverter.FromBytes(data[3]);
+		rotation_l = (RotationStrategy)(int)ByteConverter.FromBytes(data[4]);
+		placement_l = (PlacementStrategy)(int)ByteConverter.FromBytes(data[5]);
+		brightness = (float)ByteConverter.FromBytes(data[6]);
 		ShowImage();
-	}
-
-	private static byte[] ToBytes(object value)
-	{
-		MemoryStream stream = new MemoryStream();
-		new BinaryFormatter().Serialize(stream, value);
-		return stream.ToArray();
-	}
-
-	private static object FromBytes(byte[] data)
-	{
-		return new BinaryFormatter().Deserialize(new MemoryStream(data));
 	}
 }
