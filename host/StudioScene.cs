@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using GiraffeUtilities;
 using LostPolygon.uLiveWallpaper;
@@ -469,7 +469,7 @@ public class StudioScene
 		public Toggle Shadow;
 	}
 
-	static Side MakeSide(RectTransform parent, Action brush, Action bolt, Action eyedrop, MenuStudioStyler styler)
+	static Side MakeSide(RectTransform parent, UnityAction brush, UnityAction bolt, UnityAction eyedrop, MenuStudioStyler styler)
 	{
 		Side s = new Side();
 		s.List = UI("List", parent);
@@ -492,7 +492,7 @@ public class StudioScene
 	}
 
 	// The clock and scene save menus: lists for both orientations, the confirmation prompt.
-	RectTransform[] SaveParts(RectTransform menu, Action save, Action cancel, Action confirm, Action no, out GameObject proto, out Text name)
+	RectTransform[] SaveParts(RectTransform menu, UnityAction save, UnityAction cancel, UnityAction confirm, UnityAction no, out GameObject proto, out Text name)
 	{
 		RectTransform main = UI("MainGroup", menu);
 		RectTransform[] sides = Dual(menu, main);
@@ -576,31 +576,31 @@ public class StudioScene
 		return UI(name, parent.transform, active).gameObject.AddComponent<Image>();
 	}
 
-	static Button Btn(Component parent, string name, Action click, bool active = true)
+	static Button Btn(Component parent, string name, UnityAction click, bool active = true)
 	{
 		Image image = Img(parent, name, active);
 		Button b = image.gameObject.AddComponent<Button>();
 		if (click != null)
 		{
-			b.onClick.AddListener(() => click());
+			b.onClick.AddListener(click);
 		}
 		return b;
 	}
 
-	static Toggle Tog(Component parent, string name, Action<bool> change)
+	static Toggle Tog(Component parent, string name, UnityAction<bool> change)
 	{
 		Toggle t = UI(name, parent.transform).gameObject.AddComponent<Toggle>();
 		if (change != null)
 		{
-			t.onValueChanged.AddListener(v => change(v));
+			t.onValueChanged.AddListener(change);
 		}
 		return t;
 	}
 
-	static Slider Sld(Component parent, string name, Action<float> change)
+	static Slider Sld(Component parent, string name, UnityAction<float> change)
 	{
 		Slider s = UI(name, parent.transform).gameObject.AddComponent<Slider>();
-		s.onValueChanged.AddListener(v => change(v));
+		s.onValueChanged.AddListener(change);
 		return s;
 	}
 }

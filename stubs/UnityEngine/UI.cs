@@ -1,4 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI) and events (UnityEngine.Events): the members that src/ and host/ call.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -6,14 +7,21 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	public abstract class UnityEventBase { }
+	// Unity lists the listeners set in the scene file as persistent; here the host wires the scene in code, so every
+	// listener is listed (a lambda's target is no Object).
+	public abstract class UnityEventBase
+	{
+		protected List<Delegate> listeners = new List<Delegate>();
+
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public int GetPersistentEventCount() { return listeners.Count; }
+		public Object GetPersistentTarget(int index) { return listeners[index].Target as Object; }
+		public string GetPersistentMethodName(int index) { return listeners[index].Method.Name; }
+	}
 
 	public class UnityEvent : UnityEventBase
 	{
-		List<UnityAction> listeners = new List<UnityAction>();
-
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke()
 		{
@@ -23,10 +31,7 @@ namespace UnityEngine.Events
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{
