@@ -4,10 +4,10 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using LostPolygon.uLiveWallpaper;
 
@@ -70,10 +70,6 @@ public class HostCommands
 		}
 		catch (Exception e)
 		{
-			if (e is TargetInvocationException && e.InnerException != null)
-			{
-				e = e.InnerException;
-			}
 			o.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
 		}
 	}
@@ -117,6 +113,8 @@ public class HostCommands
 		return false;
 	}
 
+	// As a tap: through the active control wired to that method (a slider's or toggle's value is set), or the colour
+	// picker's own input while it shows.
 	void Call(string[] w)
 	{
 		int dot = w[1].LastIndexOf('.');
@@ -126,34 +124,52 @@ public class HostCommands
 		{
 			return;
 		}
-		MonoBehaviour target = All<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Name == type)
-			?? All<MonoBehaviour>(false).FirstOrDefault(c => c.GetType().Name == type);
-		MethodInfo m = target == null ? null : target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-			.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
-		if (m == null)
+		GiraffeSimpleColorPickerController picker = type == "GiraffeSimpleColorPickerController" && name == "PickColor"
+			? All<GiraffeSimpleColorPickerController>(true).FirstOrDefault() : null;
+		if (picker != null)
 		{
-			o.WriteLine(target == null ? "error: no " + type + " in the scene" : "error: " + type + " has no public " + name + " taking " + args.Length + " argument(s)");
+			picker.PickColor(float.Parse(args[0], Inv), float.Parse(args[1], Inv), float.Parse(args[2], Inv));
 			return;
 		}
-		object[] values = m.GetParameters().Select((p, i) => Arg(args[i], p.ParameterType)).ToArray();
-		object result = m.Invoke(m.IsStatic ? null : target, values);
-		if (result != null)
+		Selectable control = All<Selectable>(true).FirstOrDefault(c => Wired(c, type, name));
+		if (control == null)
 		{
-			o.WriteLine("= " + result);
+			o.WriteLine("refused: no active control is wired to " + w[1]);
+		}
+		else if (args.Length != (control is Button ? 0 : 1))
+		{
+			o.WriteLine("error: " + control.name + " takes " + (control is Button ? "no value" : "one value"));
+		}
+		else if (!Refused(control, control.name))
+		{
+			if (control is Button)
+			{
+				((Button)control).onClick.Invoke();
+			}
+			else if (control is Slider)
+			{
+				((Slider)control).value = float.Parse(args[0], Inv);
+			}
+			else
+			{
+				((Toggle)control).isOn = bool.Parse(args[0]);
+			}
 		}
 	}
 
-	static object Arg(string s, Type t)
+	// Whether the control calls that method of an active component.
+	static bool Wired(Selectable c, string type, string name)
 	{
-		if (t == typeof(string))
+		UnityEventBase e = c is Button ? ((Button)c).onClick : c is Slider ? ((Slider)c).onValueChanged : (UnityEventBase)((Toggle)c).onValueChanged;
+		for (int i = 0; i < e.GetPersistentEventCount(); i++)
 		{
-			return s;
+			MonoBehaviour target = e.GetPersistentTarget(i) as MonoBehaviour;
+			if (target != null && target.GetType().Name == type && e.GetPersistentMethodName(i) == name && target.enabled && target.gameObject.activeInHierarchy)
+			{
+				return true;
+			}
 		}
-		if (t == typeof(bool))
-		{
-			return bool.Parse(s);
-		}
-		return t.IsEnum ? Enum.Parse(t, s) : Convert.ChangeType(s, t, Inv);
+		return false;
 	}
 
 	void Click(string name)
@@ -163,22 +179,29 @@ public class HostCommands
 		{
 			o.WriteLine("error: no active button " + name);
 		}
-		else if (!Locked())
+		else if (!Locked() && !Refused(b, name))
 		{
-			if (!b.interactable)
-			{
-				o.WriteLine("refused: " + name + " is not interactable");
-			}
-			else if (All<MenuClockGallery>(false).Any(g => Covers(g.RTFreeBlocker, g.RTListParentPort, b.transform))
-				|| All<MenuSceneLoad>(false).Any(l => Covers(l.RTFreeBlocker, l.RTListParent, b.transform)))
-			{
-				o.WriteLine("refused: " + name + " is under the free version's blocker");
-			}
-			else
-			{
-				b.onClick.Invoke();
-			}
+			b.onClick.Invoke();
 		}
+	}
+
+	// What blocks a tap on the control in the app: it is not interactable, or a list item under the free blocker.
+	bool Refused(Selectable c, string name)
+	{
+		if (!c.interactable)
+		{
+			o.WriteLine("refused: " + name + " is not interactable");
+		}
+		else if (All<MenuClockGallery>(false).Any(g => Covers(g.RTFreeBlocker, g.RTListParentPort, c.transform))
+			|| All<MenuSceneLoad>(false).Any(l => Covers(l.RTFreeBlocker, l.RTListParent, c.transform)))
+		{
+			o.WriteLine("refused: " + name + " is under the free version's blocker");
+		}
+		else
+		{
+			return false;
+		}
+		return true;
 	}
 
 	static string Label(Button b)
@@ -210,16 +233,9 @@ public class HostCommands
 		{
 			o.WriteLine("error: no active toggle " + path);
 		}
-		else if (!Locked())
+		else if (!Locked() && !Refused(t, path))
 		{
-			if (t.interactable)
-			{
-				t.isOn = true;
-			}
-			else
-			{
-				o.WriteLine("refused: " + path + " is not interactable");
-			}
+			t.isOn = true;
 		}
 	}
 

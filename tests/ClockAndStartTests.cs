@@ -146,7 +146,7 @@ public class ClockAndStartTests : HostTest
 	public void EachOrientationPlacesTheBackgroundByItsOwnStrategiesAndUnlocksOnlyItsToggles()
 	{
 		Start();
-		Run("call MenuMain.ClickSceneStudio", "call MenuSceneStudio.ClickBackground 1", "frames 2", "click Feature", "click Beach", "toggle P/Fit");
+		Run("call MenuMain.ClickSceneStudio", "click BgImage", "frames 2", "click Feature", "click Beach", "toggle P/Fit");
 		Assert.Contains("refused: L/Raw is not interactable", Run("toggle L/Raw"));
 
 		Run("screen 1920 1080", "frames 40", "toggle L/Raw", "toggle Rotation/L/CW90");
@@ -214,7 +214,7 @@ public class ClockAndStartTests : HostTest
 		Assert.Equal(Enumerable.Range(94753426, 8).Select(i => i.ToString()), names);
 		Assert.All(names, n => Assert.Equal(64f, SettingsManager_Scene.GetThumbSprite(n).rect.height));
 		Assert.False(InventoryManager.Instance.enabled);
-		Run("call MenuMain.ClickSceneStudio", "call MenuSceneStudio.ClickBackground 1", "call MenuSceneBackground.ClickMainNavKey 1", "frames 2");
+		Run("call MenuMain.ClickSceneStudio", "click BgImage", "click Imported", "frames 2");
 		Assert.Equal(6, Menu.BSelectableItems.Count(b => b.gameObject.activeSelf));
 		Run("call MenuSceneBackground.ClickNextPage");
 		Assert.Equal(new[] { "94753432", "94753433" }, Menu.BSelectableItems.Where(b => b.gameObject.activeSelf).Select(b => b.name));

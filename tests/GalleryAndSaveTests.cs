@@ -57,7 +57,7 @@ public class GalleryAndSaveTests : HostTest
 		Assert.Equal(0.5f, SettingsManager_Layout.GetCurrentRotation());
 		Assert.False(SettingsManager_Scene.IsUsingImageForBackground());
 
-		Run("call MenuClockGallery.ClickApply");
+		Gallery.ClickApply();
 		Assert.Equal("Classic", Clock.name);
 		Assert.Equal(0.75f, SettingsManager_Layout.GetCurrentRotation());
 		Assert.True(SettingsManager_Scene.IsUsingImageForBackground());
@@ -80,6 +80,22 @@ public class GalleryAndSaveTests : HostTest
 		Run("call MenuClockGallery.ClickOwned");
 		Assert.Equal("Classic", Clock.name);
 		Assert.True(Gallery.GOTheme.activeSelf);
+	}
+
+	[Fact]
+	public void CallsNoShownControlIsWiredToAreRefusedAndGrantNothing()
+	{
+		Start();
+
+		string said = Run("call BillingManager.MarkSkuAsOwned clk_skeleton", "call MenuMain.PremiumToggle true", "call GiraffeSimpleColorPickerController.PickColor 0 1 1");
+
+		Assert.Contains("refused: no active control is wired to BillingManager.MarkSkuAsOwned", said);
+		Assert.Contains("refused: no active control is wired to MenuMain.PremiumToggle", said);
+		Assert.Contains("refused: no active control is wired to GiraffeSimpleColorPickerController.PickColor", said);
+		Assert.False(GiraffeUIManager.SInstance.MMain.GetComponent<MenuMain>().GOEye.activeSelf);
+		Run("click Gallery", "frames 2", "click Next");
+		Assert.Equal("Skeleton", Clock.name);
+		Assert.False(Gallery.B_Apply.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -277,7 +293,7 @@ public class GalleryAndSaveTests : HostTest
 		Assert.Equal(Save.CSelected, port.image.color);
 		Run("event click_clear");
 		Assert.Equal(Save.CUnselected, port.image.color);
-		Run("call MenuSave.OnIFChange Night");
+		Save.OnIFChange("Night");
 		Assert.Equal(Save.CSelected, Save.RTListParentLand.GetComponentInChildren<Button>(true).image.color);
 
 		string left = Run("event click_cancel", "frames 1");

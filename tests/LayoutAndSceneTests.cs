@@ -12,7 +12,7 @@ public class LayoutAndSceneTests : HostTest
 
 	void OpenBackground()
 	{
-		Run("call MenuMain.ClickSceneStudio", "call MenuSceneStudio.ClickBackground 1", "frames 2");
+		Run("call MenuMain.ClickSceneStudio", "click BgImage", "frames 2");
 	}
 
 	string Import()
@@ -32,6 +32,7 @@ public class LayoutAndSceneTests : HostTest
 		Assert.Equal(150f, Container.position.x, 3);
 		Assert.Equal(2f, Container.localScale.x, 3);
 		Assert.Equal(90f, Container.eulerAngles.z, 3);
+		Assert.Contains("OffsetX value=0.75", Run("show MenuSettingsLayout"));
 		Run("call MenuSettingsLayout.ClickApply", "frames 5");
 		Assert.True(File.Exists(Data + "/Persistent/Layout.binary"));
 		Start();
@@ -74,7 +75,7 @@ public class LayoutAndSceneTests : HostTest
 	{
 		Start();
 		Assert.Contains("BgNone button #FFBF33", Run("call MenuMain.ClickSceneStudio", "show MenuSceneStudio"));
-		Run("call MenuSceneStudio.ClickBackground 1", "frames 2");
+		Run("click BgImage", "frames 2");
 		Assert.Equal("Free Pack", Menu.TMainFeature.text);
 		Assert.False(Menu.RTDynaStock.gameObject.activeSelf);
 
@@ -87,7 +88,7 @@ public class LayoutAndSceneTests : HostTest
 		Run("call MenuSceneBackground.ClickApply", "frames 5");
 		Assert.True(File.Exists(Data + "/Persistent/Scene.binary"));
 		Assert.Contains("BgImage button #FFBF33", Run("show MenuSceneStudio"));
-		Run("call MenuSceneStudio.ClickBackground 0");
+		Run("click BgNone");
 		Assert.Null(Bg.sprite);
 	}
 
@@ -146,11 +147,11 @@ public class LayoutAndSceneTests : HostTest
 		Start();
 		OpenBackground();
 		Run("click Feature", "click Beach", "call MenuSceneBackground.ClickApply", "frames 3");
-		Run("call MenuSceneStudio.ClickBackground 1", "frames 2", "call MenuSceneBackground.ClickNextPage", "call MenuSceneBackground.ClickNextPage", "click Feature", "click Galaxy");
+		Run("click BgImage", "frames 2", "call MenuSceneBackground.ClickNextPage", "call MenuSceneBackground.ClickNextPage", "click Feature", "click Galaxy");
 
 		Run("call MenuSceneBackground.ClickRevert", "frames 2");
 		Assert.Equal(800f, Bg.sprite.rect.width);
-		Run("call MenuSceneStudio.ClickBackground 0", "call MenuSceneStudio.ClickBack", "frames 3");
+		Run("click BgNone", "call MenuSceneStudio.ClickBack", "frames 3");
 
 		Assert.Null(Bg.sprite);
 	}
@@ -160,7 +161,7 @@ public class LayoutAndSceneTests : HostTest
 	{
 		Start();
 		OpenBackground();
-		Run("call MenuSceneBackground.ClickMainNavKey 1");
+		Run("click Imported");
 		string first = Import();
 		Assert.Contains("android: RequestImageFromAndroid()", first);
 		Assert.Contains("refused: the load lock is shown", first);
@@ -208,7 +209,7 @@ public class LayoutAndSceneTests : HostTest
 		Start();
 		OpenBackground();
 		Run("click Feature", "click Beach", "call MenuSceneBackground.ClickApply", "frames 3");
-		Run("call MenuSceneStudio.ClickSave", "frames 2", "event click_save 00Sunset", "frames 4", "call MenuSceneStudio.ClickBackground 0");
+		Run("call MenuSceneStudio.ClickSave", "frames 2", "event click_save 00Sunset", "frames 4", "click BgNone");
 		Assert.Contains("under the free version's blocker", Run("call MenuSceneStudio.ClickLoad", "frames 2", "click Sunset"));
 		Run("call MenuSceneLoad.ClickRevert", "frames 2");
 		GiraffeUIManager.SInstance.MSceneLoad.GetComponent<MenuSceneLoad>().is_powerful = true;

@@ -73,7 +73,7 @@ public class MenusAndAndroidTests : HostTest
 	public void AProUsersEyeOpensTheFullscreenPreviewAndBackReturns()
 	{
 		Start();
-		Run("call MenuMain.PremiumToggle true");
+		UI.MMain.GetComponent<MenuMain>().PremiumToggle(true);
 
 		Assert.DoesNotContain("RequestGetFullVersion", Run("call MenuMain.ClickAdOrPreview"));
 		Assert.True(UI.MFullscreenPreview.gameObject.activeInHierarchy);
@@ -106,7 +106,7 @@ public class MenusAndAndroidTests : HostTest
 		Run("event show_menu");
 		Assert.Equal("clk_skeleton", Clock.GetSku());
 
-		Run("call MenuClockGallery.ClickRevert", "call MenuMain.ClickSceneStudio", "call MenuSceneStudio.ClickBackground 1", "click Feature", "click Beach", "event hide_menu");
+		Run("call MenuClockGallery.ClickRevert", "call MenuMain.ClickSceneStudio", "click BgImage", "click Feature", "click Beach", "event hide_menu");
 		Assert.Null(SettingsManager_Scene.Instance.Background.sprite);
 		Run("event show_menu");
 		Assert.NotNull(SettingsManager_Scene.Instance.Background.sprite);
@@ -172,7 +172,7 @@ public class MenusAndAndroidTests : HostTest
 		Run("event billing_start_connecting 0", "event billing_items_available clk_skeleton,$1.99", "event billing_items_available img_space,$0.99", "event billing_end_connecting 0");
 		Run("call MenuMain.ClickClockGallery", "call MenuClockGallery.ClickNext");
 		Assert.Contains("Price \"$1.99\"", Run("show BuyGroup"));
-		Run("call MenuClockGallery.ClickRevert", "call MenuMain.ClickSceneStudio", "call MenuSceneStudio.ClickBackground 1", "call MenuSceneBackground.ClickNextPage", "call MenuSceneBackground.ClickNextPage");
+		Run("call MenuClockGallery.ClickRevert", "call MenuMain.ClickSceneStudio", "click BgImage", "call MenuSceneBackground.ClickNextPage", "call MenuSceneBackground.ClickNextPage");
 		Assert.Contains("Price \"$0.99\"", Run("show BuyGroup"));
 
 		string said = Run("click Buy", "frames 2");
@@ -241,7 +241,7 @@ public class MenusAndAndroidTests : HostTest
 		Run("event ad_question_response no", "frames 1");
 		Assert.True(UI.AM.GOHouseAd.activeSelf);
 
-		Run("call AdManager.ClickEndHouseAd");
+		Run("wait 4", "call AdManager.ClickEndHouseAd");
 
 		Assert.False(UI.AM.GOHouseAd.activeSelf);
 		Assert.False(UI.AM.IsDoneShowingAd());

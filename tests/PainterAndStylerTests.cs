@@ -145,14 +145,14 @@ public class PainterAndStylerTests : HostTest
 		OpenStyler();
 		Run("click Hour Wheel");
 
-		Run("call MenuStudioStyler.ClickStyle 2");
+		Run("click Ghost");
 
 		Assert.Equal(ClockPartStyle.Ghost, Part(0, 1).GetStyle());
 		Assert.Equal("Ghost", Part(0, 1).GetComponent<SpriteRenderer>().material.name);
 		Assert.Contains("refused: Ghost is not interactable", Run("click Ghost"));
 		Assert.False(ClockManager.Instance.Styler.RTShadowsP.gameObject.activeSelf);
 
-		Run("toggle Glow/Neon", "call MenuStudioStyler.ClickStyle 0", "call MenuStudioStyler.ToggleShadows false");
+		Run("toggle Glow/Neon", "click Solid", "call MenuStudioStyler.ToggleShadows false");
 
 		Assert.Equal(2, Part(0, 0).GetGlowLevel());
 		Assert.Equal("Solid", Part(0, 0).GetComponent<SpriteRenderer>().material.name);
@@ -166,7 +166,7 @@ public class PainterAndStylerTests : HostTest
 	{
 		OpenStyler();
 		MenuStudioStyler s = ClockManager.Instance.Styler;
-		Run("click Gear T40S8", "call MenuStudioStyler.ClickStyle 1", "toggle Glow/Bright");
+		Run("click Gear T40S8", "click Shade", "toggle Glow/Bright");
 
 		Run("click Hour Wheel");
 
@@ -188,7 +188,7 @@ public class PainterAndStylerTests : HostTest
 	public void StylerBoltGivesTheSelectedTheClickedsStyleAndEyedropTheReverse()
 	{
 		OpenStyler();
-		Run("click Gear T40S8", "call MenuStudioStyler.ClickStyle 2", "toggle Glow/Neon", "call MenuStudioStyler.ToggleShadows false");
+		Run("click Gear T40S8", "call MenuStudioStyler.ToggleShadows false", "click Ghost", "toggle Glow/Neon");
 
 		Run("click Eyedrop", "click Minute Wheel");
 
@@ -209,7 +209,7 @@ public class PainterAndStylerTests : HostTest
 	public void StylerRevertPutsBackTheStyleFromBefore()
 	{
 		OpenStyler();
-		Run("click Classic", "call MenuStudioStyler.ClickStyle 1", "call MenuStudioStyler.ToggleShadows false", "click Revert", "frames 1");
+		Run("click Classic", "click Shade", "call MenuStudioStyler.ToggleShadows false", "click Revert", "frames 1");
 
 		Assert.True(GiraffeUIManager.SInstance.MClockStudio.gameObject.activeSelf);
 		Assert.Equal(ClockPartStyle.Solid, Part(3, 0).GetStyle());
@@ -221,7 +221,7 @@ public class PainterAndStylerTests : HostTest
 	{
 		OpenPainter();
 		Run("click Gear T12S0", "call GiraffeSimpleColorPickerController.PickColor 1 0 0", "click Apply", "frames 1");
-		Run("call MenuClockStudio.ClickStyler", "frames 2", "click Crown", "call MenuStudioStyler.ClickStyle 2", "toggle Glow/Neon", "click Apply", "frames 1");
+		Run("call MenuClockStudio.ClickStyler", "frames 2", "click Crown", "click Ghost", "toggle Glow/Neon", "click Apply", "frames 1");
 		Run("call MenuClockStudio.ClickBack", "frames 1", "call MenuMain.ClickLayout", "frames 1", "call MenuSettingsLayout.ClickApply", "frames 5");
 
 		Start();

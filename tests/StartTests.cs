@@ -28,7 +28,7 @@ public class StartTests : HostTest
 		clock.SetStyle(ClockPartStyle.Ghost);
 		SettingsManager_Layout.SetNewRotation(0.75f);
 		SettingsManager_Scene.SetNewStockImage("Free/Beach", SettingsManager_Scene.RotationStrategy.CW90, SettingsManager_Scene.PlacementStrategy.Fit, SettingsManager_Scene.RotationStrategy.CW0, SettingsManager_Scene.PlacementStrategy.Raw);
-		Run("call MenuSceneStudio.ClickBack", "frames 5");
+		Run("call MenuMain.ClickSceneStudio", "call MenuSceneStudio.ClickBack", "frames 5");
 		Assert.True(File.Exists(Data + "/Persistent/Scene.binary"));
 
 		Start();
@@ -61,7 +61,7 @@ public class StartTests : HostTest
 	public void SwitchingAToggleOfAGroupTellsTheGroupAndSwitchesTheOthersOff()
 	{
 		Start();
-		Run("call MenuMain.ClickSceneStudio", "call MenuSceneStudio.ClickBackground 1", "frames 2");
+		Run("call MenuMain.ClickSceneStudio", "click BgImage", "frames 2");
 
 		Run("toggle Placement/P/Fit");
 
