@@ -310,6 +310,7 @@ public class HostCommands
 		if (sr != null)
 		{
 			s.Append(" " + Hex(sr.color) + " sprite=" + (sr.sprite != null ? Name(sr.sprite) : "none"));
+			s.Append(sr.material != null ? " mat=" + sr.material.name : "");
 		}
 		RectTransform rt = t as RectTransform;
 		Vector2 pos = rt != null ? rt.anchoredPosition : new Vector2(t.localPosition.x, t.localPosition.y);
