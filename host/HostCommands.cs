@@ -331,10 +331,10 @@ public class HostCommands
 		return s.ToString();
 	}
 
-	// A sprite's name, or its size when it has none (sprites the scripts make from images).
+	// A sprite's name, or its size and pixels to a world unit when it has none (sprites the scripts make from images).
 	static string Name(Sprite s)
 	{
-		return s.name.Length > 0 ? s.name : s.rect.width + "x" + s.rect.height;
+		return s.name.Length > 0 ? s.name : s.rect.width + "x" + s.rect.height + " ppu=" + s.pixelsPerUnit;
 	}
 
 	static string N(float v, string format)

@@ -90,10 +90,12 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
+		public float pixelsPerUnit { get; private set; }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+		// As in Unity, a sprite is 100 pixels to a world unit unless told otherwise.
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
-			return new Sprite { texture = texture, rect = rect, name = texture.name };
+			return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
 		}
 	}
 
