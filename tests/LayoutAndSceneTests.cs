@@ -99,6 +99,7 @@ public class LayoutAndSceneTests : HostTest
 		OpenBackground();
 		Run("click Feature", "click Aurora", "toggle P/Fit");
 		Assert.Equal(2.25f, Bg.transform.localScale.x, 3);
+		Assert.Equal(1080f, Bg.sprite.rect.width / Bg.sprite.pixelsPerUnit * Bg.transform.localScale.x, 1);
 		Run("toggle P/Stretch");
 		Assert.Equal(new Vector3(2.25f, 2.4f, 1f), Bg.transform.localScale);
 		Run("toggle P/Raw");

@@ -286,7 +286,7 @@ public class SettingsManager_Scene : MonoBehaviour, IByteable
 	{
 		Texture2D texture = new Texture2D(1, 1);
 		texture.LoadImage(png);
-		return Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+		return Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 1f);
 	}
 
 	//The PNG bytes an import saved with SaveJob.
