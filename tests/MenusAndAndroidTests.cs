@@ -244,7 +244,7 @@ public class MenusAndAndroidTests : HostTest
 		Run("wait 4", "call AdManager.ClickEndHouseAd");
 
 		Assert.False(UI.AM.GOHouseAd.activeSelf);
-		Assert.False(UI.AM.IsDoneShowingAd());
+		Assert.False(UI.AM.IsShowingAd());
 	}
 
 	[Fact]

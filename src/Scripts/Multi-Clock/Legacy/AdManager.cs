@@ -63,7 +63,7 @@ public class AdManager : MonoBehaviour
         StartCoroutine(AdRoutine(300));
     }
 
-    public bool IsDoneShowingAd()
+    public bool IsShowingAd()
     {
         return ad_showing_flag;
     }

@@ -104,7 +104,7 @@ public class GiraffeUIManager : MonoBehaviour
 			ui.InsureOwnership();
 		}
 
-		if (ui.AM.IsItTimeForAd() && !ui.AM.IsDoneShowingAd())
+		if (ui.AM.IsItTimeForAd() && !ui.AM.IsShowingAd())
 		{
 			ui.AM.ShowAd();
 		}
