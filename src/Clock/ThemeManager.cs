@@ -164,17 +164,17 @@ public class ThemeManager : MonoBehaviour
 		if(loadScene)
 		{
 			parser = new MemoryStream(Resources.Load<TextAsset>("Themes/" + ClockName + "/" + ThemeName + "/" + "Scene").bytes);
-			byte[][] Info2 = (byte[][])binaryFormatter.Deserialize(parser);
+			byte[][] SceneInfo = (byte[][])binaryFormatter.Deserialize(parser);
 			parser.Dispose();
-			SettingsManager_Scene.Instance.Load(Info2);
+			SettingsManager_Scene.Instance.Load(SceneInfo);
 		}
 
 		if(loadLayout)
 		{
 			parser = new MemoryStream(Resources.Load<TextAsset>("Themes/" + ClockName + "/" + ThemeName + "/" + "Layout").bytes);
-			byte[][] Info3 = (byte[][])binaryFormatter.Deserialize(parser);
+			byte[][] LayoutInfo = (byte[][])binaryFormatter.Deserialize(parser);
 			parser.Dispose();
-			SettingsManager_Layout.Instance.Load(Info3);
+			SettingsManager_Layout.Instance.Load(LayoutInfo);
 		}
 	}
 
@@ -185,10 +185,10 @@ public class ThemeManager : MonoBehaviour
 			data = b_clock,
 			fileName = "Clock",
 			path = path
-		}.StartWithCallback(Save2);
+		}.StartWithCallback(SaveLayout);
 	}
 
-	private void Save2()
+	private void SaveLayout()
 	{
 		SaveJob<byte[][]> save = new SaveJob<byte[][]>
 		{
@@ -199,15 +199,15 @@ public class ThemeManager : MonoBehaviour
 
 		if(save.data != null && save.data.Length > 0)
 		{
-			save.StartWithCallback(Save3);
+			save.StartWithCallback(SaveScene);
 		}
 		else
 		{
-			Save3();
+			SaveScene();
 		}
 	}
 
-	private void Save3()
+	private void SaveScene()
 	{
 		SaveJob<byte[][]> save = new SaveJob<byte[][]>
 		{

@@ -128,15 +128,14 @@ public class MenuSettingsLayout : MonoBehaviour
 		{
 			offsets_flipped = !offsets_flipped;
 			Vector2 temp = RT_OffsetX.anchoredPosition;
-			Vector2 temp2 = RT_OffsetY.anchoredPosition;
 
-			RT_OffsetX.anchoredPosition = temp2;
+			RT_OffsetX.anchoredPosition = RT_OffsetY.anchoredPosition;
 			RT_OffsetY.anchoredPosition = temp;
 
-			string temp3 = T_OffsetX.text;
+			string label = T_OffsetX.text;
 
 			T_OffsetX.text = T_OffsetY.text;
-			T_OffsetY.text = temp3;
+			T_OffsetY.text = label;
 		}
 	}
 
@@ -149,7 +148,7 @@ public class MenuSettingsLayout : MonoBehaviour
 		offsets_flipped			= !offsets_flipped;
 		Vector2 position_x_start	= RT_OffsetX.anchoredPosition;
 		Vector2 position_y_start	= RT_OffsetY.anchoredPosition;
-		bool flag_0					= false;
+		bool texts_swapped			= false;
 
 		float time_elapsed = 0.0f;
 		while(time_elapsed < AnimTime)
@@ -157,13 +156,13 @@ public class MenuSettingsLayout : MonoBehaviour
 			RT_OffsetX.anchoredPosition = Vector2.Lerp(position_x_start, position_y_start, time_elapsed / AnimTime);
 			RT_OffsetY.anchoredPosition = Vector2.Lerp(position_y_start, position_x_start, time_elapsed / AnimTime);
 
-			if(!flag_0 && time_elapsed > AnimTime / 2)
+			if(!texts_swapped && time_elapsed > AnimTime / 2)
 			{
-				flag_0			= true;
-				string temp3	= T_OffsetX.text;
+				texts_swapped	= true;
+				string label	= T_OffsetX.text;
 
 				T_OffsetX.text	= T_OffsetY.text;
-				T_OffsetY.text	= temp3;
+				T_OffsetY.text	= label;
 			}
 
 			time_elapsed	+= Time.deltaTime;

@@ -142,9 +142,9 @@ public class MenuStudioStyler : MonoBehaviour, GiraffeUtilities.ISpecialVisibili
         landButton.transform.SetParent(RTListParentLand, false);
         item_button.onClick.AddListener(() => ClickComponent(index));
         landButton.onClick.AddListener(() => ClickComponent(index));
-        Vector2 byp = item_button.GetComponent<RectTransform>().anchoredPosition;
-        item_button.GetComponent<RectTransform>().anchoredPosition = new Vector2(byp.x, -60.0f * index);
-        landButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(byp.x, -60.0f * index);
+        Vector2 anchoredPos = item_button.GetComponent<RectTransform>().anchoredPosition;
+        item_button.GetComponent<RectTransform>().anchoredPosition = new Vector2(anchoredPos.x, -60.0f * index);
+        landButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(anchoredPos.x, -60.0f * index);
 
         styleable_item_buttonsPort[index] = item_button;
         styleable_item_buttonsLand[index] = landButton;

@@ -25,7 +25,7 @@ public class BitmapSaver : MonoBehaviour {
 		SaveAnImage();
 	}
 
-	void SaveNotify()
+	void SaveThumb()
 	{
 		GiraffeUtilities.SaveJob<byte[]> j = new GiraffeUtilities.SaveJob<byte[]>();
 		j.fileName = l_name.ToString()+"_T";
@@ -44,7 +44,7 @@ public class BitmapSaver : MonoBehaviour {
 			j.fileName = l_name.ToString();
 			j.path = Application.persistentDataPath+"/Images/Imported";
 			j.data = ITest.EncodeToPNG();
-			j.StartWithCallback(SaveNotify);
+			j.StartWithCallback(SaveThumb);
 		}
 		else
 		{

@@ -4,11 +4,11 @@ namespace MiviRo
 {
     public class Product
     {
-        private string sKU;
+        private string sku;
         public string SKU
         {
-            get { return sKU; }
-            set { sKU = value; }
+            get { return sku; }
+            set { sku = value; }
         }
 
         private bool isOwned;
