@@ -218,7 +218,7 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
 
         string[] imported_source = SettingsManager_Scene.GetImportedImages();
 
-        imported_images = new string[Mathf.CeilToInt((float)(imported_source.Length / 6f))][];
+        imported_images = new string[Mathf.CeilToInt(imported_source.Length / 6f)][];
         int index = 0;
         int local = 0;
 
@@ -596,7 +596,7 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
     {
         string[] imported_source = SettingsManager_Scene.GetImportedImages();
 
-        imported_images = new string[Mathf.CeilToInt((float)(imported_source.Length / 6f))][];
+        imported_images = new string[Mathf.CeilToInt(imported_source.Length / 6f)][];
         int index = 0;
         int local = 0;
 

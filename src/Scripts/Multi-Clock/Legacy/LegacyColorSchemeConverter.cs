@@ -31,82 +31,82 @@ namespace MiviRo
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[0].Parts[0].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[0].Parts[0].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[0].Parts[1].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[0].Parts[1].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[1].Parts[0].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[1].Parts[0].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[1].Parts[1].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[1].Parts[1].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[2].Parts[0].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[2].Parts[0].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[2].Parts[1].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[2].Parts[1].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[5].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[5].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[6].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[6].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[4].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[4].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[3].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[3].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[0].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[0].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[5].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[5].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[4].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[4].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[3].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[3].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[1].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[1].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[2].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[2].Paint(new Color(R / 255f, G / 255f, B / 255f));
         }
 
         public static void SaveOldTheme(string input)
@@ -121,82 +121,82 @@ namespace MiviRo
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[0].Parts[0].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[0].Parts[0].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[0].Parts[1].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[0].Parts[1].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[1].Parts[0].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[1].Parts[0].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[1].Parts[1].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[1].Parts[1].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[2].Parts[0].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[2].Parts[0].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[2].Parts[1].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[2].Parts[1].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[5].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[5].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[6].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[6].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[4].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[4].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[3].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[3].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[0].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[0].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[5].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[5].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[4].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[4].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[3].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[3].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[1].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[1].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             R = GetNextIntInString(input);
             G = GetNextIntInString(input);
             B = GetNextIntInString(input);
-            ClockManager.Instance.ClockCurrent.Groups[7].Parts[2].Paint(new Color((float)R / 255f, (float)G / 255f, (float)B / 255f));
+            ClockManager.Instance.ClockCurrent.Groups[7].Parts[2].Paint(new Color(R / 255f, G / 255f, B / 255f));
 
             ThemeManager.SaveTheme(clock_identifier, ClockManager.Instance.ClockCurrent.GetName(), ClockManager.GetCurrentData(), null, null);
         }
