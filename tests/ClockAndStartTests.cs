@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 4: the live clock (J1), screen rotation (J2), start and saved state (J3), developer tools (J16).
+// The live clock, screen rotation, start and saved state, developer tools.
 public class ClockAndStartTests : HostTest
 {
 	static Transform Container { get { return SettingsManager_Layout.Instance.ClockContainer; } }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: the clock gallery with its themes (J5) and saving a clock theme (J8).
+// The clock gallery with its themes, and saving a clock theme.
 public class GalleryAndSaveTests : HostTest
 {
 	static readonly Color Red = new Color(1f, 0f, 0f), Blue = new Color(0f, 0f, 1f);

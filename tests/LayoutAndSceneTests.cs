@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the layout (J9), the scene background (J10) and scene themes (J11), through the host.
+// The layout, the scene background and scene themes, through the host.
 public class LayoutAndSceneTests : HostTest
 {
 	static Transform Container { get { return SettingsManager_Layout.Instance.ClockContainer; } }

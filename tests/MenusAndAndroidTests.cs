@@ -6,7 +6,7 @@ using MiviRo;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the main menu and the Android messages, performance, the store bridge, ads, legacy migration.
+// The main menu and the Android messages, performance, the store bridge, ads, legacy migration.
 public class MenusAndAndroidTests : HostTest
 {
 	GiraffeUIManager UI { get { return GiraffeUIManager.SInstance; } }

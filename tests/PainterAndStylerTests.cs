@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The clock painter (J6) and styler (J7): selection, brush, bolt, eyedropper, preview, apply/revert, saved data.
+// The clock painter and styler: selection, brush, bolt, eyedropper, preview, apply/revert, saved data.
 public class PainterAndStylerTests : HostTest
 {
 	static readonly Color Red = new Color(1f, 0f, 0f), Blue = new Color(0f, 0f, 1f);

@@ -3,7 +3,7 @@ using MiviRo;
 using UnityEngine;
 using Xunit;
 
-// The start (issue 3) and the rules the build issue wrote: saved state, the revert point, the toggle group.
+// The start, and the rules the jobs rest on: saved state, the revert point, the toggle group.
 public class StartTests : HostTest
 {
 	[Fact]
