@@ -140,6 +140,12 @@ public class ClockAndStartTests : HostTest
 		Assert.Equal(-200f, Container.position.y, 3);
 		Assert.Equal("Offset X", m.T_OffsetX.text);
 		Assert.Equal(new Vector2(0f, 100f), m.RT_OffsetX.anchoredPosition);
+
+		Run("call MenuMain.ClickLayout", "frames 2", "screen 1920 1080", "frames 3", "call MenuSettingsLayout.ClickApply", "frames 5");
+		Assert.Equal("Offset Y", m.T_OffsetX.text);
+		Assert.Equal(new Vector2(0f, 100f), m.RT_OffsetY.anchoredPosition);
+		Run("call MenuMain.ClickLayout", "frames 2", "screen 1080 1920", "frames 40");
+		Assert.Equal(new Vector2(0f, 100f), m.RT_OffsetX.anchoredPosition);
 	}
 
 	[Fact]

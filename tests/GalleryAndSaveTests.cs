@@ -131,6 +131,23 @@ public class GalleryAndSaveTests : HostTest
 	}
 
 	[Fact]
+	public void APurchaseThatMovesTheAppliedClockInTheListStillRevertsToItThere()
+	{
+		Start();
+		BillingManager.MarkSkuAsOwned("clk_pro");
+		Run("call MenuMain.ClickClockGallery", "frames 2", "call MenuClockGallery.ClickNext", "call MenuClockGallery.ClickApply", "frames 2");
+		Clock.Paint(Red);
+		Run("call MenuMain.ClickClockGallery", "frames 2", "call MenuClockGallery.ClickShop", "call MenuClockGallery.ClickBuy");
+
+		BillingManager.DeliverPurchaseResult("clk_skeleton");
+		Run("call MenuClockGallery.ClickNext");
+
+		Assert.Equal("Tourbillon", Clock.name);
+		Assert.Equal(Red, Clock.GetColor());
+		Assert.Equal("\"On The Go\" Theme", Gallery.ThemeTitle.text);
+	}
+
+	[Fact]
 	public void CustomThemeLoadsItsClockLayoutSceneTheTogglesSwitchAndRevertPutsBack()
 	{
 		Start();
@@ -295,6 +312,9 @@ public class GalleryAndSaveTests : HostTest
 		Assert.Equal(Save.CUnselected, port.image.color);
 		Save.OnIFChange("Night");
 		Assert.Equal(Save.CSelected, Save.RTListParentLand.GetComponentInChildren<Button>(true).image.color);
+		Assert.Equal(Save.CSelected, port.image.color);
+		Run("event click_clear");
+		Assert.Equal(Save.CUnselected, Save.RTListParentLand.GetComponentInChildren<Button>(true).image.color);
 
 		string left = Run("event click_cancel", "frames 1");
 		Assert.Contains("android: HideSaveMenu()", left);

@@ -123,7 +123,9 @@ public class LayoutAndSceneTests : HostTest
 		Start();
 		Run("event billing_items_available img_space,$0.99");
 		OpenBackground();
-		Run("call MenuSceneBackground.ClickNextPage");
+		Texture2D feature = Menu.BMainFeature.image.sprite.texture;
+		Run("call MenuSceneBackground.ClickNextPage", "frames 1");
+		Assert.True(feature == null);
 		Assert.True(Menu.GOStore.activeInHierarchy);
 		Run("call MenuSceneBackground.ClickNextPage", "call MenuSceneBackground.ClickNextPage");
 		Assert.Equal("STORE UNAVAILABLE", Menu.T_Buy.text);
@@ -202,6 +204,12 @@ public class LayoutAndSceneTests : HostTest
 		Assert.True(File.Exists(Data + "/Scene Themes/Sunset.binary"));
 		Run("call MenuSceneStudio.ClickSave", "frames 2", "event click_save 00Sunset", "frames 10");
 		Assert.Contains("Name \"Sunset\"", Run("show ConfirmationPrompt"));
+
+		MenuSceneSave save = GiraffeUIManager.SInstance.MSceneSave.GetComponent<MenuSceneSave>();
+		Run("event back_pressed", "frames 10");
+		save.OnIFChange("Sunset");
+		Assert.Contains("Sunset button #FFBF33", Run("show MenuSceneSave"));
+		Assert.DoesNotContain("#FFBF33", Run("event click_clear", "show MenuSceneSave"));
 	}
 
 	[Fact]

@@ -72,6 +72,7 @@ public class PainterAndStylerTests : HostTest
 
 		Run("click Classic", "call GiraffeSimpleColorPickerController.PickColor 1 0 0");
 
+		Assert.Equal(ClockManager.Instance.Painter.CTotalSelected, Item(GiraffeUIManager.SInstance.MStudioPaint, "Classic").transform.parent.GetComponent<Image>().color);
 		Assert.Equal(Red, Part(7, 5).GetColor());
 		Assert.Equal(Red, Swatch("Gear T30S4"));
 		Assert.Equal(Red, Swatch("Minute Wheel"));
@@ -182,6 +183,10 @@ public class PainterAndStylerTests : HostTest
 		Assert.True(s.ToGlowBrightP.isOn);
 		Assert.False(s.ToGlowBrighterP.isOn);
 		Assert.False(s.RTShadowsP.gameObject.activeSelf);
+
+		Run("click Classic");
+		Assert.Equal(s.CTotalSelected, Item((RectTransform)s.transform, "Classic").transform.parent.GetComponent<Image>().color);
+		Assert.Equal(s.CPartialSelected, Item((RectTransform)s.transform, "Crown").transform.parent.GetComponent<Image>().color);
 	}
 
 	[Fact]

@@ -268,7 +268,12 @@ public class MenuSave : MonoBehaviour
 		foreach(Button b in saves_land)
 		{
 			if(name == b.gameObject.name)
+			{
 				b.image.color = CSelected;
+				current_land = b;
+				current_port = saves_port[System.Array.IndexOf(saves_land, b)];
+				current_port.image.color = CSelected;
+			}
 		}
 	}
 

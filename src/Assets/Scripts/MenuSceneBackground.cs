@@ -177,7 +177,10 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
 
         // Free previously loaded feature.
         if (BMainFeature.image.sprite != null)
+        {
+            Destroy(BMainFeature.image.sprite.texture);
             Destroy(BMainFeature.image.sprite);
+        }
 
         // Load and display feature.
         TMainFeature.text = stock_groups[index].name + " Pack";
@@ -838,7 +841,9 @@ public class MenuSceneBackground : MonoBehaviour, ISpecialVisibility
                 System.IO.File.Delete(Application.persistentDataPath + "/Images/Imported/" + BSelectableItems[index].gameObject.name + ".binary");
                 System.IO.File.Delete(Application.persistentDataPath + "/Images/Imported/" + BSelectableItems[index].gameObject.name + "_T" + ".binary");
                 SettingsManager_Scene.DeletionSafetyProtocol(BSelectableItems[index].gameObject.name);
-            } catch (System.Exception) {}
+            } catch (System.Exception) {
+                AndroidRelay.PostToast("Delete FAILED");
+            }
             
 
             PrepareImportMenu();

@@ -8,7 +8,8 @@ public class MenuSettingsLayout : MonoBehaviour
 	float rotation;
 	float scale;
 
-	bool anim_flag, offsets_flipped;
+	bool anim_flag, offsets_flipped, texts_swapped;
+	Vector2 position_x_start, position_y_start;
 
 	public Slider S_OffsetX;
 	public Slider S_OffsetY;
@@ -146,9 +147,9 @@ public class MenuSettingsLayout : MonoBehaviour
 		anim_flag = true;
 
 		offsets_flipped			= !offsets_flipped;
-		Vector2 position_x_start	= RT_OffsetX.anchoredPosition;
-		Vector2 position_y_start	= RT_OffsetY.anchoredPosition;
-		bool texts_swapped			= false;
+		position_x_start			= RT_OffsetX.anchoredPosition;
+		position_y_start			= RT_OffsetY.anchoredPosition;
+		texts_swapped				= false;
 
 		float time_elapsed = 0.0f;
 		while(time_elapsed < AnimTime)
@@ -175,6 +176,25 @@ public class MenuSettingsLayout : MonoBehaviour
 		anim_flag = false;
 
 		yield break;
+	}
+
+	//Leaving the menu stops the flip: it ends here at once.
+	void OnDisable()
+	{
+		if(anim_flag)
+		{
+			anim_flag = false;
+			RT_OffsetX.anchoredPosition	= position_y_start;
+			RT_OffsetY.anchoredPosition	= position_x_start;
+
+			if(!texts_swapped)
+			{
+				string label	= T_OffsetX.text;
+
+				T_OffsetX.text	= T_OffsetY.text;
+				T_OffsetY.text	= label;
+			}
+		}
 	}
 
 	public void BackPressed()

@@ -205,7 +205,7 @@ public class MenuStudioStyler : MonoBehaviour, GiraffeUtilities.ISpecialVisibili
         styleable_item_buttonsLand[index].image.color = CTotalSelected;
         ClockManager.FocusOnComponent(styleables[index].GetTransform(), styleables[index].GetSuggestedZoom(), false, false);
         if (index == 0) {
-            for(int i = 0; i < styleables.Length; i++) {
+            for(int i = 1; i < styleables.Length; i++) {
                 styleable_item_buttonsPort[i].image.color = CPartialSelected;
                 styleable_item_buttonsLand[i].image.color = CPartialSelected;
             }

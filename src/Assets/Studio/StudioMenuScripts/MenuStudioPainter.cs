@@ -326,7 +326,7 @@ public class MenuStudioPainter : MonoBehaviour, ISpecialVisibility, ISimplePaint
 		ClockManager.FocusOnComponent(paintables[index].GetTransform(), paintables[index].GetSuggestedZoom(), false, false);
 
 		if (index == 0){ //Face -> Highlight all
-			for (int i = 0; i < paintables.Length; i++){
+			for (int i = 1; i < paintables.Length; i++){
 				paintable_item_buttonsPort[i].image.color = CPartialSelected;
 				paintable_item_buttonsLand[i].image.color = CPartialSelected;
 			}

@@ -257,6 +257,9 @@ public class MenuSceneSave : MonoBehaviour {
 		foreach (Button item in saves_land) {
 			if (name == item.gameObject.name) {
 				item.image.color = CSelected;
+				current_land = item;
+				current_port = saves_port[System.Array.IndexOf(saves_land, item)];
+				current_port.image.color = CSelected;
 			}
 		}
 	}

@@ -944,9 +944,11 @@ public class MenuClockGallery : MonoBehaviour, ISpecialVisibility
 	public void ReloadClockGallery()
 	{
 		string s = ClockManager.Instance.ClockCurrent.GetName();
+		string active = Clocks[index_active].GetName();
 
 		LoadClocksForDisplay(true);
 
+		index_active = System.Array.FindIndex(Clocks, clk => clk.GetName() == active);
 		ShowClockWithName(s, false);
 	}
 
