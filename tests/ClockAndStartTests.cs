@@ -202,9 +202,11 @@ public class ClockAndStartTests : HostTest
 		Assert.Equal(0.75f, SettingsManager_Layout.GetCurrentRotation());
 		Assert.False(SettingsManager_Scene.IsUsingImageForBackground());
 		File.WriteAllText(Data + "/Persistent/Layout.binary", "not a layout");
+		File.WriteAllText(Data + "/Persistent/Scene.binary", "not a scene");
 		Start();
 		Assert.Equal(0.5f, SettingsManager_Layout.GetCurrentRotation());
 		Assert.Equal(Vector3.zero, Container.position);
+		Assert.DoesNotContain("Save failed", Run("call MenuMain.ClickLayout", "frames 2", "call MenuSettingsLayout.ClickApply", "frames 5"));
 	}
 
 	[Fact]
@@ -226,5 +228,7 @@ public class ClockAndStartTests : HostTest
 		Assert.Equal(new[] { "94753432", "94753433" }, Menu.BSelectableItems.Where(b => b.gameObject.activeSelf).Select(b => b.name));
 		Assert.False(Menu.BNext.gameObject.activeSelf);
 		Assert.True(Menu.BPrev.gameObject.activeSelf);
+		Run("click 94753433");
+		Assert.Equal(480f, Bg.sprite.rect.width);
 	}
 }

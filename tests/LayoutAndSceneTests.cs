@@ -232,5 +232,9 @@ public class LayoutAndSceneTests : HostTest
 		Assert.NotNull(Bg.sprite);
 		Assert.True(GiraffeUIManager.SInstance.MSceneStudio.gameObject.activeSelf);
 		Assert.Contains("BgImage button #FFBF33", Run("show MenuSceneStudio"));
+
+		File.WriteAllText(Data + "/Scene Themes/Sunset.binary", "not a scene");
+		Assert.Contains("android: RequestToast(Load FAILED)", Run("call MenuSceneStudio.ClickLoad", "frames 2", "click Sunset", "call MenuSceneLoad.ClickApply", "frames 2"));
+		Assert.DoesNotContain("Save failed", Run("call MenuSceneStudio.ClickSave", "frames 2", "event click_save 00Sunset", "frames 10", "call MenuSceneSave.ClickConfirm", "frames 5"));
 	}
 }

@@ -114,9 +114,11 @@ public class ThemeManager : MonoBehaviour
 
 		try
 		{
-			Data = File.Open(Application.persistentDataPath + "/Themes/" + ClockName + "/" + ThemeName + "/Clock.binary", FileMode.Open);
-			byte[][][] Info = (byte[][][])binaryFormatter.Deserialize(Data);
-			Data.Dispose();
+			byte[][][] Info;
+			using(Data = File.Open(Application.persistentDataPath + "/Themes/" + ClockName + "/" + ThemeName + "/Clock.binary", FileMode.Open))
+			{
+				Info = (byte[][][])binaryFormatter.Deserialize(Data);
+			}
 			ClockManager.LoadSettingsFromData(Info, false);
 		}
 		catch(Exception)
@@ -128,9 +130,11 @@ public class ThemeManager : MonoBehaviour
 		{
 			try
 			{
-				Data = File.Open(Application.persistentDataPath + "/Themes/" + ClockName + "/" + ThemeName + "/Layout.binary", FileMode.Open);
-				byte[][] Info = (byte[][])binaryFormatter.Deserialize(Data);
-				Data.Dispose();
+				byte[][] Info;
+				using(Data = File.Open(Application.persistentDataPath + "/Themes/" + ClockName + "/" + ThemeName + "/Layout.binary", FileMode.Open))
+				{
+					Info = (byte[][])binaryFormatter.Deserialize(Data);
+				}
 				SettingsManager_Layout.Instance.Load(Info);
 			}
 			catch(Exception)
@@ -142,9 +146,11 @@ public class ThemeManager : MonoBehaviour
 		{
 			try
 			{
-				Data = File.Open(Application.persistentDataPath + "/Themes/" + ClockName + "/" + ThemeName + "/Scene.binary", FileMode.Open);
-				byte[][] Info = (byte[][])binaryFormatter.Deserialize(Data);
-				Data.Dispose();
+				byte[][] Info;
+				using(Data = File.Open(Application.persistentDataPath + "/Themes/" + ClockName + "/" + ThemeName + "/Scene.binary", FileMode.Open))
+				{
+					Info = (byte[][])binaryFormatter.Deserialize(Data);
+				}
 				SettingsManager_Scene.Instance.Load(Info);
 			}
 			catch(Exception)

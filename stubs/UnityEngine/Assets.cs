@@ -32,12 +32,10 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Resize(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-			return true;
-		}
+		// Blank pixels: each reads as transparent black, and one that is set is not kept.
+		public Color GetPixelBilinear(float u, float v) { return new Color(0f, 0f, 0f, 0f); }
+
+		public void SetPixel(int x, int y, Color color) { }
 
 		// A blank (transparent) PNG of the texture's size.
 		public byte[] EncodeToPNG()

@@ -30,8 +30,12 @@ public class BitmapSaver : MonoBehaviour {
 		GiraffeUtilities.SaveJob<byte[]> j = new GiraffeUtilities.SaveJob<byte[]>();
 		j.fileName = l_name.ToString()+"_T";
 		j.path = Application.persistentDataPath+"/Images/Imported";
-		ITest.Resize(64, 64);
-		j.data = ITest.EncodeToPNG();
+		Texture2D thumb = new Texture2D(64, 64);
+		for(int y = 0; y < 64; y++)
+			for(int x = 0; x < 64; x++)
+				thumb.SetPixel(x, y, ITest.GetPixelBilinear(x / 64f, y / 64f));
+		j.data = thumb.EncodeToPNG();
+		Destroy(thumb);
 		j.StartWithCallback(SaveEnd);
 	}
 	

@@ -27,9 +27,10 @@ public class PersistenceManager : MonoBehaviour {
 		try {
 			b = new BinaryFormatter();
 			FileStream s;
-			s = File.Open(Application.persistentDataPath + "/Persistent/Clock.binary",FileMode.Open);
-			byte[][][] clockdata = (byte[][][])b.Deserialize(s);
-			s.Dispose();
+			byte[][][] clockdata;
+			using (s = File.Open(Application.persistentDataPath + "/Persistent/Clock.binary",FileMode.Open)) {
+				clockdata = (byte[][][])b.Deserialize(s);
+			}
 			
 			ClockManager.LoadSettingsFromData(clockdata,true);
 		} catch (System.Exception) {
@@ -42,9 +43,10 @@ public class PersistenceManager : MonoBehaviour {
 		try {
 			b = new BinaryFormatter();
 			FileStream s;
-			s = File.Open(Application.persistentDataPath + "/Persistent/Layout.binary",FileMode.Open);
-			byte[][] layoutdata = (byte[][])b.Deserialize(s);
-			s.Dispose();
+			byte[][] layoutdata;
+			using (s = File.Open(Application.persistentDataPath + "/Persistent/Layout.binary",FileMode.Open)) {
+				layoutdata = (byte[][])b.Deserialize(s);
+			}
 			
 			SettingsManager_Layout.Instance.Load(layoutdata);
 		} catch (System.Exception) {
@@ -55,9 +57,10 @@ public class PersistenceManager : MonoBehaviour {
 		try {
 			b = new BinaryFormatter();
 			FileStream s;
-			s = File.Open(Application.persistentDataPath + "/Persistent/Scene.binary",FileMode.Open);
-			byte[][] scenedata = (byte[][])b.Deserialize(s);
-			s.Dispose();
+			byte[][] scenedata;
+			using (s = File.Open(Application.persistentDataPath + "/Persistent/Scene.binary",FileMode.Open)) {
+				scenedata = (byte[][])b.Deserialize(s);
+			}
 			
 			SettingsManager_Scene.Instance.Load(scenedata);
 		} catch (System.Exception) {

@@ -60,14 +60,14 @@ public class SceneThemeManager : MonoBehaviour {
 	public static void LoadTheme(string ThemeName) {
 		BinaryFormatter bf = new BinaryFormatter();
 		try {
-			FileStream fs = File.Open(Application.persistentDataPath + "/Scene Themes/" + ThemeName + ".binary",FileMode.Open);
-			
-			byte[][] data = (byte[][])bf.Deserialize(fs);
-			
-			fs.Dispose();
+			byte[][] data;
+			using (FileStream fs = File.Open(Application.persistentDataPath + "/Scene Themes/" + ThemeName + ".binary",FileMode.Open)) {
+				data = (byte[][])bf.Deserialize(fs);
+			}
 			
 			SettingsManager_Scene.Instance.Load(data);
 		} catch (System.Exception) {
+			AndroidRelay.PostToast("Load FAILED");
 		}
 	}
 
