@@ -4,6 +4,7 @@ using System.Collections;
 public class ClockScaleRegulator : MonoBehaviour {
 	public float AnimationDuration;
 	private bool anim_flag;
+	private OrientationManager.DeviceEvent anim_event;
 
 	private float small_to_big;
 
@@ -13,7 +14,10 @@ public class ClockScaleRegulator : MonoBehaviour {
 	
 	private IEnumerator ScalingAnimation (OrientationManager.DeviceEvent deviceEvent) {
 		while (anim_flag) {
-			yield break;
+			if (deviceEvent == anim_event) {
+				yield break;
+			}
+			yield return null;
 		}
 
 		if(Screen.width >= Screen.height)
@@ -26,6 +30,7 @@ public class ClockScaleRegulator : MonoBehaviour {
 		}
 
 		anim_flag = true;
+		anim_event = deviceEvent;
 		float time_elapsed = AnimationDuration;
 		Vector3 start_scale = Vector3.zero;
 		Vector3 end_scale = Vector3.zero;

@@ -5,6 +5,7 @@ public class GearRotator : MonoBehaviour
 {
 	public float AnimationDuration;
 	private bool anim_flag;
+	private OrientationManager.DeviceEvent anim_event;
 	
 	void Start()
 	{
@@ -27,10 +28,15 @@ public class GearRotator : MonoBehaviour
 	{
 		while (anim_flag)
 		{
-			yield break;
+			if (deviceEvent == anim_event)
+			{
+				yield break;
+			}
+			yield return null;
 		}
 		
 		anim_flag = true;
+		anim_event = deviceEvent;
 		float time_elapsed = AnimationDuration;
 		Quaternion start_rotation = Quaternion.identity;
 		Quaternion end_rotation = Quaternion.identity;

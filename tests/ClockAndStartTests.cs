@@ -120,6 +120,8 @@ public class ClockAndStartTests : HostTest
 		Flipped(false);
 		Run("screen 1080 1920", "frames 40");
 		Flipped(true);
+		Run("screen 1920 1080", "frames 2", "screen 1080 1920", "frames 40");
+		Flipped(true);
 	}
 
 	[Fact]
